@@ -205,11 +205,11 @@ namespace ExtraNodeRemoval
             {
                 XmlNode currentStepAction = currentStep.SelectSingleNode("Action");
                 XmlNode currentStepMsaaNode = currentStep.SelectSingleNode("MSAA");
-                // Unlike the other passes, this stops the whole scan at the first step without an
-                // Action or MSAA element instead of skipping it.
+                // A step without an Action or MSAA element, such as an image step, is skipped.
                 if (currentStepAction == null || currentStepMsaaNode == null)
                 {
-                    break;
+                    currentStep = currentStep.NextSibling;
+                    continue;
                 }
                 XmlNode currentStepMsaaRoleText = currentStepMsaaNode.SelectSingleNode("MsaaRoleText");
                 String currentStepMsaaRoleString = currentStepMsaaRoleText.InnerText;
