@@ -119,7 +119,7 @@ namespace CImageCapture
 
         [DllImport("GDI32.dll")]
         //デバイスに依存するビットマップを作成
-        public static extern int CreateCompatibleBitmap(int hdc, int nWidth, int nHeight);
+        public static extern IntPtr CreateCompatibleBitmap(int hdc, int nWidth, int nHeight);
 
         [DllImport("GDI32.dll")]
         //デバイスコンテキストを作成
@@ -131,7 +131,7 @@ namespace CImageCapture
 
         [DllImport("GDI32.dll")]
         //GDI オブジェクトを削除
-        public static extern bool DeleteObject(int hObject);
+        public static extern bool DeleteObject(IntPtr hObject);
 
         [DllImport("GDI32.dll")]
         //指定されたデバイスに関するデバイス固有の情報を取得
@@ -139,7 +139,7 @@ namespace CImageCapture
 
         [DllImport("GDI32.dll")]
         //指定されたデバイスコンテキスト (DC) に指定されたオブジェクトを選択
-        public static extern int SelectObject(int hdc, int hgdiobj);
+        public static extern IntPtr SelectObject(int hdc, IntPtr hgdiobj);
 
         // GDI
         [DllImport("GDI32+.dll")]
@@ -160,7 +160,7 @@ namespace CImageCapture
                 ImgHeight = 0;
                 ImgWidth = 0;
 
-                int hBitmap;
+                IntPtr hBitmap;
                 int hdcDest;
                 int hdcSrc = GetWindowDC(GetDesktopWindow());
                 hdcDest = CreateCompatibleDC(hdcSrc);
@@ -212,11 +212,11 @@ namespace CImageCapture
             }
         }
 
-        private void SaveImageAs(int hBitmap, string fileName, System.Drawing.Imaging.ImageFormat imageFormat, out long ImgHeight, out long ImgWidth)
+        private void SaveImageAs(IntPtr hBitmap, string fileName, System.Drawing.Imaging.ImageFormat imageFormat, out long ImgHeight, out long ImgWidth)
         {
             try
             {
-                Bitmap im = new Bitmap(Image.FromHbitmap(new IntPtr(hBitmap)), Image.FromHbitmap(new IntPtr(hBitmap)).Width, Image.FromHbitmap(new IntPtr(hBitmap)).Height);
+                Bitmap im = new Bitmap(Image.FromHbitmap(hBitmap), Image.FromHbitmap(hBitmap).Width, Image.FromHbitmap(hBitmap).Height);
                 im.Save(fileName, imageFormat);
 
                 ImgHeight = im.Height;
@@ -232,7 +232,7 @@ namespace CImageCapture
             }
         }
 
-        private void Cleanup(int hBitmap, int hdcSrc, int hdcDest)
+        private void Cleanup(IntPtr hBitmap, int hdcSrc, int hdcDest)
         {
             try
             {
