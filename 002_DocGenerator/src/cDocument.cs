@@ -47,9 +47,10 @@ namespace DocGenerator
             // so earlier steps in that file are discarded.
             objCreateXml.createXml(sentenceXml);
                       
-            // Adds to the shared collections each call; NameValueCollection.Add appends a second
-            // value under an existing key, so Get then returns comma-joined values on repeat
-            // calls.
+            // The shared collections are emptied first, since NameValueCollection.Add would append a
+            // second value under an existing key on a repeat call.
+            col_Keywords.Clear();
+            col_Data.Clear();
             objLoadCollection.LoadCollections(col_Keywords, col_Data);
 
             try
@@ -175,11 +176,9 @@ namespace DocGenerator
             {
                 error = "Folder is not found";
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // error.ToString() keeps whatever error already held; the exception message is not
-                // captured.
-                error = error.ToString();
+                error = ex.Message;
             }        
             // Returns only the sentence of the last step processed; the per-step sentences live in
             // the sentence XML.

@@ -278,7 +278,7 @@ namespace DocGenerator
                     {
                         // The image name is resolved against the folder from ImagePath, not
                         // against the capture file.
-                        strPicturePath = strImageFolder+"\\"+strImagePath;
+                        strPicturePath = strImageFolder + Path.DirectorySeparatorChar + strImagePath;
                         strImageTempPath = strPicturePath;
 
                         Bitmap b = new Bitmap(strImageTempPath);
@@ -420,7 +420,7 @@ namespace DocGenerator
                     }
                     else
                     {
-                        sucessDir = Object.Equals(strDir, objDirParent + "\\Common");
+                        sucessDir = Object.Equals(strDir, objDirParent + Path.DirectorySeparatorChar.ToString() + "Common");
                     }
 
                     // If Common Directory is found
@@ -431,7 +431,7 @@ namespace DocGenerator
                         
                         foreach (string strFile in arrFile)
                         {
-                            fileExist = Object.Equals(strFile, strDir + "\\Cursor.gif");
+                            fileExist = Object.Equals(strFile, strDir + Path.DirectorySeparatorChar + "Cursor.gif");
 
                             // If cursor file is found
                             if (fileExist)

@@ -94,7 +94,7 @@ namespace DocGenerator
                     }
                     else
                     {
-                        sucessDir = Object.Equals(strDir, objDirParent + "\\Common");
+                        sucessDir = Object.Equals(strDir, objDirParent + Path.DirectorySeparatorChar.ToString() + "Common");
                     }
 
                     // If Common Directory is found
@@ -105,7 +105,7 @@ namespace DocGenerator
                         
                         foreach (string strFile in arrFile)
                         {
-                            fileExist = Object.Equals(strFile, strDir + "\\Rule.xml");
+                            fileExist = Object.Equals(strFile, strDir + Path.DirectorySeparatorChar + "Rule.xml");
 
                             // If XML file is found
                             if (fileExist)
