@@ -126,22 +126,15 @@ namespace Microsoft.Office.Interop.Word
         internal void Save()
         {
             string strText = m_Text.ToString();
+            int[] arrPictureAt = Enumerable.Range(0, strText.Length).Where(i => strText[i] == PictureMark).ToArray();
             XElement xDocument = new XElement("Document", new XElement("Text", strText),
                 m_Bookmarks.Select(objBookmark => new XElement("Bookmark", new XAttribute("Name", objBookmark.Name),
                     new XAttribute("Start", objBookmark.Start), new XAttribute("End", objBookmark.End))),
                 m_Pictures.Select((bytPicture, nIndex) => new XElement("Picture",
-                    new XAttribute("Position", IndexOfPicture(strText, nIndex)), Convert.ToBase64String(bytPicture))));
+                    new XAttribute("Position", arrPictureAt[nIndex]), Convert.ToBase64String(bytPicture))));
             XmlWriterSettings settings = new XmlWriterSettings { NewLineHandling = NewLineHandling.Entitize };
             using (XmlWriter writer = XmlWriter.Create(m_Path, settings))
                 xDocument.Save(writer);
-        }
-
-        static int IndexOfPicture(string text, int index)
-        {
-            int nPosition = -1;
-            for (int i = 0; i <= index; i++)
-                nPosition = text.IndexOf(PictureMark, nPosition + 1);
-            return nPosition;
         }
     }
 
