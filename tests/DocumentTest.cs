@@ -27,7 +27,7 @@ public class DocumentTest : IDisposable
         Directory.Delete(m_Folder, true);
     }
 
-    static string Step(string action, string name, string role, string roleId, string inner = "")
+    internal static string Step(string action, string name, string role, string roleId, string inner = "")
     {
         return "<Step><Action>" + action + "</Action><MSAA><MsaaName>" + name + "</MsaaName><MsaaRoleText>" + role
             + "</MsaaRoleText><MsaaRoleId>" + roleId + "</MsaaRoleId></MSAA>" + inner + "</Step>";

@@ -6,22 +6,16 @@ using Xunit;
 
 public class OptimizerTest
 {
-    static string Step(string action, string name, string role, string inner = "")
-    {
-        return "<Step><Action>" + action + "</Action><MSAA><MsaaName>" + name + "</MsaaName><MsaaRoleText>"
-            + role + "</MsaaRoleText></MSAA>" + inner + "</Step>";
-    }
-
     [Fact]
     public void OptimizedXmlCleansTheRecordingInPlace()
     {
         string strFile = Path.GetTempFileName();
         File.WriteAllText(strFile, "<Capture>"
             + "<Step><Image>Step1.png</Image></Step><Step><Image>Step2.png</Image></Step>"
-            + Step("513", "File", "menu item") + Step("6", "File", "menu item")
-            + Step("2560", "Name", "editable text", "<Wparam>a</Wparam><NoOfTimes>1</NoOfTimes>")
-            + Step("2560", "Name", "editable text", "<Wparam>b</Wparam><NoOfTimes>1</NoOfTimes>")
-            + Step("513", "OK", "push button") + Step("515", "OK", "push button")
+            + DocumentTest.Step("513", "File", "menu item", "12") + DocumentTest.Step("6", "File", "menu item", "12")
+            + DocumentTest.Step("2560", "Name", "editable text", "42", "<Wparam>a</Wparam><NoOfTimes>1</NoOfTimes>")
+            + DocumentTest.Step("2560", "Name", "editable text", "42", "<Wparam>b</Wparam><NoOfTimes>1</NoOfTimes>")
+            + DocumentTest.Step("513", "OK", "push button", "43") + DocumentTest.Step("515", "OK", "push button", "43")
             + "<Step><Image>Step3.png</Image></Step></Capture>");
 
         new Optimizer().OptimizedXml(strFile);
