@@ -38,6 +38,7 @@ public class DocumentTest : IDisposable
         string strCapture = Path.Combine(m_Folder, "Capture", "rec.xml");
         File.WriteAllText(strCapture, "<Capture>" + Step("513", "OK", "push button", "43")
             + "<Step><Image>Step1.png</Image><X>120</X><Y>45</Y></Step>"
+            + Step("2560", "Age", "editable text", "42", "<Wparam>x</Wparam><NoOfTimes>11</NoOfTimes>")
             + Step("2560", "Name", "editable text", "42", "<Wparam>abc</Wparam><NoOfTimes>1</NoOfTimes>") + "</Capture>");
         return strCapture;
     }
@@ -57,7 +58,7 @@ public class DocumentTest : IDisposable
             XmlDocument doc = new XmlDocument();
             doc.Load(strSentenceXml);
             Assert.Equal(strCapture, doc.SelectSingleNode("Document/Header/CaptureFile").InnerText);
-            Assert.Equal(new[] { "Click the OK button", "Type abc in Name" },
+            Assert.Equal(new[] { "Click the OK button", "Type x 11 times in Age", "Type abc in Name" },
                 doc.SelectNodes("Document/Steps/Step/Sentence").Cast<XmlNode>().Select(n => n.InnerText));
             XmlNode nodeFirst = doc.SelectSingleNode("Document/Steps/Step");
             Assert.Equal("Step1.png|120|45", string.Join("|", new[] { "Image", "X", "Y" }.Select(s => nodeFirst.SelectSingleNode(s).InnerText)));
@@ -133,6 +134,9 @@ public class DocumentTest : IDisposable
         }
 
         objInsertImage.InsertImageInWord(strDoc, WriteSentenceXml("Step9.png"), out error);
+        Assert.NotEqual("", error);
+        // A document that can't be opened is reported, not thrown.
+        objInsertImage.InsertImageInWord(m_Folder, WriteSentenceXml("Step1.png"), out error);
         Assert.NotEqual("", error);
     }
 }

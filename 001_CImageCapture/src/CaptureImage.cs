@@ -216,11 +216,15 @@ namespace CImageCapture
         {
             try
             {
-                Bitmap im = new Bitmap(Image.FromHbitmap(hBitmap), Image.FromHbitmap(hBitmap).Width, Image.FromHbitmap(hBitmap).Height);
-                im.Save(fileName, imageFormat);
+                // Both bitmaps are freed here, also when the save fails.
+                using (Image imgScreen = Image.FromHbitmap(hBitmap))
+                using (Bitmap im = new Bitmap(imgScreen, imgScreen.Width, imgScreen.Height))
+                {
+                    im.Save(fileName, imageFormat);
 
-                ImgHeight = im.Height;
-                ImgWidth = im.Width;
+                    ImgHeight = im.Height;
+                    ImgWidth = im.Width;
+                }
             }
             catch (Exception)
             {

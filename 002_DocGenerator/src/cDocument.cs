@@ -145,8 +145,9 @@ namespace DocGenerator
                                 }
                                 
                                 // An empty rule result yields an empty sentence, and the step is
-                                // still written when no error is raised.
-                                strOut = objGenerateSentence.GenerateSentence(strSentWithSymbol, stepNode1, col_Keywords, col_Data, out error);
+                                // still written when no error is raised; a rule error is kept.
+                                if (error == "")
+                                    strOut = objGenerateSentence.GenerateSentence(strSentWithSymbol, stepNode1, col_Keywords, col_Data, out error);
                                                               
                                 if (error == "")
                                 {                                    

@@ -33,6 +33,7 @@ namespace DocGenerator
                     {
                         // Strip of $  sign from the sentnce to get the Keyword      
                         strTempKey = strTemp.Substring(1, strTemp.Length - 2);
+                        strTempValue = "";
 
                         // To get the Value of the corresponding Keyword from collection col_Data
                         strValue = col_Data.Get(strTempKey);
@@ -44,8 +45,7 @@ namespace DocGenerator
                             // ends the loop and keeps the partial sentence.
                             strTempValue = childNode.InnerText;
                         }
-                        // An unknown key reuses the previous placeholder's value because
-                        // strTempValue is not reset.
+                        // An unknown key adds nothing.
                         strOut += strTempValue;
                     }
                     else strOut += strTemp;
@@ -63,11 +63,11 @@ namespace DocGenerator
             string strSpace = "  ";
             string strSingle = " ";
              
-            // If "1 times" found in the sentence
-            if (strOut.Contains("1 times"))
+            // If a count of exactly one, " 1 times", is found in the sentence (not "11 times")
+            if (strOut.Contains(" 1 times"))
             {
                 // Replace "1 time" with empty space 
-                strOut = strOut.Replace("1 times", strReplace);
+                strOut = strOut.Replace(" 1 times", strReplace);
 
                 // Replace double spaces with single space
                 strOut = strOut.Replace(strSpace, strSingle);

@@ -80,12 +80,18 @@ namespace DocGenerator
                 // Get the MousePointer image path
                 strMousePointerPath = MousePointerPath(out error);
 
+                if (error != "")
+                {
+                    throw new Exception(error);
+                }
+
                 // Read MousePointer Image
                 Bitmap bmpMouse = new Bitmap(strMousePointerPath);
                 // The cursor is re-saved as BMP at a fixed path in the C root, which needs write
                 // access there, and that path is what InsertImage combines.
                 strMousePointerPath = "C:\\mouse.bmp";
                 bmpMouse.Save(strMousePointerPath, ImageFormat.Bmp);
+                bmpMouse.Dispose();
 
                 // Get the image folder path
                 strImageFolder = ImagePath(sentenceXml, out error);
@@ -138,7 +144,7 @@ namespace DocGenerator
                     Object strStartPoint = rng.Start + 1;
 
                     // gets the end point of the sentence
-                    Object endPoint = rng.Start + 1;
+                    Object endPoint = rng.Start + 1 + strSentence.Length;
 
                     // if sentence is present, add it in doc
                     if (strSentence != "")
@@ -206,9 +212,10 @@ namespace DocGenerator
                 error = ex.Message;                
             }
 
-            // Runs after COM and general errors too, so a partly built document is still saved; if
-            // Open had failed this throws from outside the try.
-            wordApp.Documents.Save(ref missing, ref originalFormat);
+            // Runs after COM and general errors too, so a partly built document is still saved; with
+            // no document open there is nothing to save.
+            if (wordApp.Documents.Count > 0)
+                wordApp.Documents.Save(ref missing, ref originalFormat);
             wordApp.Quit(ref saveChanges, ref originalFormat, ref missing);
             wordApp = null;
           
@@ -286,6 +293,7 @@ namespace DocGenerator
                         // Re-saved as BMP at a fixed path before combining, which is why the temp
                         // file is deleted below.
                         b.Save(strImageTempPath, ImageFormat.Bmp);
+                        b.Dispose();
                                             
                         cCombineImage objCombineImage = new cCombineImage();
 

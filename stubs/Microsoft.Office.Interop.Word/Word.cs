@@ -29,7 +29,7 @@ namespace Microsoft.Office.Interop.Word
         public void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument)
         {
             if (WdSaveOptions.wdSaveChanges.Equals(SaveChanges))
-                Documents.Save(ref SaveChanges, ref OriginalFormat);
+                m_Documents.ForEach(objDocument => objDocument.Save());
             m_Documents.Clear();
         }
     }
@@ -56,8 +56,13 @@ namespace Microsoft.Office.Interop.Word
             return objDocument;
         }
 
+        public int Count { get { return m_Documents.Count; } }
+
+        // Like Word, refuses when no document is open.
         public void Save(ref object NoPrompt, ref object OriginalFormat)
         {
+            if (m_Documents.Count == 0)
+                throw new System.Runtime.InteropServices.COMException("This command is not available because no document is open.");
             foreach (Document objDocument in m_Documents)
                 objDocument.Save();
         }
