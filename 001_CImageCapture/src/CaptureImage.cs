@@ -64,7 +64,7 @@ namespace CImageCapture
             m_CountImage += 1;
             // ImagePath is joined without a separator, so it must end with one; "C:\shots" would
             // give "C:\shotsStep1.png".
-            CaptureScreen(ImagePath + "" + "Step" + m_CountImage + ".png", System.Drawing.Imaging.ImageFormat.Png, out ImgHeight, out ImgWidth);
+            CaptureScreen(ImagePath + "Step" + m_CountImage + ".png", System.Drawing.Imaging.ImageFormat.Png, out ImgHeight, out ImgWidth);
         }
 
         [DllImport("User32.dll")]
@@ -103,7 +103,7 @@ namespace CImageCapture
 
         [DllImport("User32.dll")]
         //指定された親ウィンドウのすべての子ウィンドウに先頭にある子ウィンドウのウィンドウハンドルを参照
-        public static extern int GetTopWindow(int hdc);
+        public static extern int GetTopWindow(int hWnd);
 
         [DllImport("User32.dll")]
         //指定されたビットマップを含むリソースから、指定されたモジュールのインスタンスに関連付けられたビットマップを読み込みます。
@@ -186,11 +186,9 @@ namespace CImageCapture
                 {
                     // With no work area, the origin stays at 0,0 and the whole primary screen size
                     // is copied.
-                    Screen PrimaryScreen;
-                    PrimaryScreen = Screen.PrimaryScreen;
-                    Rectangle rcBounds = PrimaryScreen.Bounds;
+                    Rectangle rcBounds = Screen.PrimaryScreen.Bounds;
                     nXSrc = rcBounds.Width;
-                    nYSrc = PrimaryScreen.Bounds.Height;
+                    nYSrc = rcBounds.Height;
                 }
 
                 hBitmap = CreateCompatibleBitmap(hdcSrc, nXSrc, nYSrc);
