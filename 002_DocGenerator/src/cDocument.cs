@@ -68,15 +68,15 @@ namespace DocGenerator
                     // Reads each Step of the given input xml
                     stpnodes = processRoot.SelectNodes("Step");
 
-                    foreach (XmlNode stepNode1 in stpnodes)
+                    foreach (XmlNode stepNode in stpnodes)
                     {
-                        XmlNode actionnode = stepNode1.SelectSingleNode("Action");
+                        XmlNode actionnode = stepNode.SelectSingleNode("Action");
 
                         if (actionnode == null)
                         {
                             // Steps with no Action are still written, with an empty sentence, so
                             // their image and coordinates reach the sentence XML.
-                            objCWriteDocument.writeDocument("", stepNode1, inputXmlFile, sentenceXml, out error);
+                            objCWriteDocument.writeDocument("", stepNode, inputXmlFile, sentenceXml, out error);
                             continue;
                         }
 
@@ -93,7 +93,7 @@ namespace DocGenerator
                         {                            
                             strKey = col_Keywords.GetKey(KeyIndex);
                             strValue = col_Keywords.Get(KeyIndex);                            
-                            syntaxNode = stepNode1.SelectSingleNode(strValue);
+                            syntaxNode = stepNode.SelectSingleNode(strValue);
 
                             if (syntaxNode != null)
                             {
@@ -147,11 +147,11 @@ namespace DocGenerator
                                 // An empty rule result yields an empty sentence, and the step is
                                 // still written when no error is raised; a rule error is kept.
                                 if (error == "")
-                                    strOut = objGenerateSentence.GenerateSentence(strSentWithSymbol, stepNode1, col_Keywords, col_Data, out error);
+                                    strOut = objGenerateSentence.GenerateSentence(strSentWithSymbol, stepNode, col_Keywords, col_Data, out error);
                                                               
                                 if (error == "")
                                 {                                    
-                                    objCWriteDocument.writeDocument(strOut, stepNode1, inputXmlFile, sentenceXml, out error);                                    
+                                    objCWriteDocument.writeDocument(strOut, stepNode, inputXmlFile, sentenceXml, out error);                                    
                                 }
                                
                             }
@@ -190,9 +190,9 @@ namespace DocGenerator
         /// GetXPath will return the XPath of match node 
         /// </summary>       
         /// <returns>return Xpath</returns>
-        public string GetXPath(string inputXmlFile,out XmlNode stepNode1 , string sentenceXml, out string strAction, out string error)
+        public string GetXPath(string inputXmlFile,out XmlNode stepNode , string sentenceXml, out string strAction, out string error)
         {
-            stepNode1 = null;
+            stepNode = null;
             strAction = "";
             error = "";
             XmlNodeList stpnodes = null;
@@ -207,19 +207,19 @@ namespace DocGenerator
            // Reads each  node of the input xml
             stpnodes = processRoot.SelectNodes("Step");
                
-            // Returns the XPath of the first step where two keywords match; stepNode1 then holds
+            // Returns the XPath of the first step where two keywords match; stepNode then holds
             // that step. If none match, it returns the last step's partial XPath.
             foreach (XmlNode stepNodeTmp in stpnodes)
             {
-                stepNode1 = stepNodeTmp;
+                stepNode = stepNodeTmp;
 
-                XmlNode actionnode = stepNode1.SelectSingleNode("Action");
+                XmlNode actionnode = stepNode.SelectSingleNode("Action");
                 
                 if (actionnode == null)
                 {
                     // Like generateSentence, appends Action-less steps to the sentence XML, so
                     // calling both writes such steps twice.
-                    objCWriteDocument.writeDocument("", stepNode1, inputXmlFile, sentenceXml, out error);
+                    objCWriteDocument.writeDocument("", stepNode, inputXmlFile, sentenceXml, out error);
                     continue;
                 }
                 strSyntax = "Rule[//";
@@ -232,8 +232,8 @@ namespace DocGenerator
                     strKey = col_Keywords.GetKey(KeyIndex);
                     strValue = col_Keywords.Get(KeyIndex);
                     
-                    // Selects the named node as mentioned in the HKList
-                    syntaxNode = stepNode1.SelectSingleNode(strValue);
+                    // Selects the named node as mentioned in col_Keywords
+                    syntaxNode = stepNode.SelectSingleNode(strValue);
 
                     // if syntax node is found
                     if (syntaxNode != null)

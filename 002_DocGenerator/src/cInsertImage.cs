@@ -35,7 +35,7 @@ namespace DocGenerator
             // running.
             wordApp = new Word.ApplicationClass();
                         
-            int strlength = 0;
+            int charCount = 0;
             string strSentence = "";
             XmlNode sentenceNode = null;
                         
@@ -102,7 +102,7 @@ namespace DocGenerator
                 }
 
                 // Gets the end point of the last range
-                strlength = wordApp.Selection.Document.Characters.Count;
+                charCount = wordApp.Selection.Document.Characters.Count;
                 int totalBookmark = wordApp.Selection.Document.Bookmarks.Count;
                 // New bookmarks are numbered after the existing ones so names like Step1 are not
                 // reused when appending to an existing document.
@@ -124,7 +124,7 @@ namespace DocGenerator
                     //Gets the sentence and add sentence into word.doc               
                     strSentence = "";
 
-                    strlength = wordApp.Selection.Document.Characters.Count;
+                    charCount = wordApp.Selection.Document.Characters.Count;
 
                     sentenceNode = nodeStep.SelectSingleNode("Sentence");
 
@@ -135,13 +135,13 @@ namespace DocGenerator
 
                     // Starts one character before the end so the new text replaces the final
                     // paragraph mark instead of going after it.
-                    object start = strlength - 1;
+                    object start = charCount - 1;
                     object end = wordApp.Selection.Document.Content.End;
 
                     Word.Range rng = wordApp.Selection.Document.Range(ref start, ref end);
                     
                     //gets the start point of the sentence
-                    Object strStartPoint = rng.Start + 1;
+                    Object startPoint = rng.Start + 1;
 
                     // gets the end point of the sentence
                     Object endPoint = rng.Start + 1 + strSentence.Length;
@@ -153,7 +153,7 @@ namespace DocGenerator
                         // keeping what was there.
                         rng.Text = rng.Text + strSentence + Environment.NewLine;
 
-                        Object range = wordApp.Selection.Document.Range(ref strStartPoint, ref endPoint);
+                        Object range = wordApp.Selection.Document.Range(ref startPoint, ref endPoint);
 
                         // Adds bookmark to each sentence with number + step no
                         wordApp.Selection.Document.Bookmarks.Add("Step" + bookmarkCount, ref range);
@@ -175,9 +175,9 @@ namespace DocGenerator
                             throw new Exception(error);
                         }
                         // Gets end point of the image to start next sentence on the new line
-                        strlength = wordApp.Selection.Document.Characters.Count;
+                        charCount = wordApp.Selection.Document.Characters.Count;
 
-                        start = strlength - 1;
+                        start = charCount - 1;
                         end = wordApp.Selection.Document.Content.End;
 
                         Word.Range imgRange = wordApp.Selection.Document.Range(ref start, ref end);
@@ -201,10 +201,10 @@ namespace DocGenerator
                 return error;
             }
             
-            catch (System.Runtime.InteropServices.COMException ex1)
+            catch (System.Runtime.InteropServices.COMException ex)
             {
                 
-                error = ex1.Message;
+                error = ex.Message;
             }
 
             catch (Exception ex)
@@ -230,9 +230,9 @@ namespace DocGenerator
         {
             XmlNode imageNode = null;
             string strImagePath = "";
-            int strlength = 0;
+            int charCount = 0;
             string strImageTempPath = "";
-            strlength = wordApp.Selection.Document.Characters.Count;
+            charCount = wordApp.Selection.Document.Characters.Count;
             string xCordinate="";
             string yCordinate="";
             string strComImagePath="";
@@ -247,7 +247,7 @@ namespace DocGenerator
 
                 // Same end-of-document range as the caller, so the picture replaces the final
                 // paragraph mark.
-                object start = strlength - 1;
+                object start = charCount - 1;
                 object end = wordApp.Selection.Document.Content.End;
 
                 object rng = wordApp.Selection.Document.Range(ref start, ref end); 

@@ -46,9 +46,9 @@ namespace DocGenerator
             {
                 error = "Rule.xml file not found";
             }
-            catch (XmlException ex1)
+            catch (XmlException ex)
             {
-                error = ex1.Message;
+                error = ex.Message;
             }
             catch (ArgumentException)
             {
