@@ -70,8 +70,6 @@ namespace DocGenerator
             // Gets the file path with file name
             nodeCaptureFile.InnerText = inputXmlFile;
 
-            sentenceNode.InnerText = strSentence;
-
             ArrayList childNodeArray = new ArrayList();
 
             try
@@ -98,14 +96,14 @@ namespace DocGenerator
                 {
                     cordinateX.InnerText = stepCordinateX.InnerText;
                 }
-                else cordinateX.InnerText = Convert.ToString(0);
+                else cordinateX.InnerText = "0";
 
                 stepCordinateY = stepNode.SelectSingleNode("Y");
                 if (stepCordinateY != null)
                 {
                     cordinateY.InnerText = stepCordinateY.InnerText;
                 }
-                else cordinateY.InnerText = Convert.ToString(0);
+                else cordinateY.InnerText = "0";
                 // Append Step node to Steps node.
                 nodeSteps.AppendChild(nodeStep);
 

@@ -186,10 +186,6 @@ namespace DocGenerator
                         imgRange.Text = "\n";
                     }
                 }
-                
-                object FirstLocation = 0;
-                object lastLocation = 0;
-                Word.Range robj = wordApp.Selection.Document.Range(ref FirstLocation, ref lastLocation);
              }
             // Catch Exceptions
             catch (IOException ex)
